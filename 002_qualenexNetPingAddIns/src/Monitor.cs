@@ -141,7 +141,8 @@ namespace qualenex.NetPing.AddIns {
 				private System.Windows.Forms.Timer _timer = new System.Windows.Forms.Timer();
 
 				private void Timer_Tick(object sender, EventArgs e) {
-						foreach (Host host in _hosts) {
+						// A copy, because PingCallback changes the list on another thread.
+						foreach (Host host in _hosts.ToArray()) {
 								// Each ping runs asynchronously, and its result arrives through
 								// PingCallback.
 								_pingDel.BeginInvoke(host.IPAddress.ToString(), new AsyncCallback(PingCallback), null);
