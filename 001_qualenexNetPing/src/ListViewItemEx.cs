@@ -56,14 +56,29 @@ namespace qualenex.NetPing
 			this.UpdateValues();
 		}
 
+		/// <summary>
+		/// Host events come from thread-pool threads; the list is changed on its own thread only.
+		/// </summary>
+		private bool Marshal( Delegate method, params object[] args )
+		{
+			if ( this.ListView == null || !this.ListView.InvokeRequired )
+				return false;
+			this.ListView.BeginInvoke( method, args );
+			return true;
+		}
+
 		private void UpdateValues()
 		{
+			if ( Marshal( new MethodInvoker( this.UpdateValues ) ) )
+				return;
 			this.Text = this._host.IPAddress.ToString();
 			this.ImageIndex = this._host.Available ? 0 : 1;
 		}
 
 		private void Host_CustomColumnChanged(string propName, string propValue, string sortString)
 		{
+			if ( Marshal( new CustomColumnChangedEventHandler( this.Host_CustomColumnChanged ), propName, propValue, sortString ) )
+				return;
 			// Throws when no column header text matches the name, so each custom column needs a
 			// header with that exact text.
 			ListViewSubItemEx subItem = (ListViewSubItemEx)this.SubItems[GetSubItemIndex( propName )];
