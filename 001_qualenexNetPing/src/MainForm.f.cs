@@ -54,7 +54,7 @@ namespace qualenex.NetPing
 				this._endAddress.Text = settings.EndAddress;
 			}
 
-			AddInUtil.LoadAddIns( Path.Combine( Application.StartupPath, "addins" ) );
+			AddInUtil.LoadAddIns( Path.Combine( Path.GetDirectoryName( typeof( MainForm ).Assembly.Location ), "addins" ) );
 			foreach ( IAddIn addIn in AllAddIns() )
 				AddAddInMenu( addIn );
 
