@@ -282,11 +282,11 @@ namespace qualenex.NetPing
 			this.SuspendLayout();
 
 			this._saveAddressesItem.CheckOnClick = true;
-			this._saveAddressesItem.CheckedChanged += delegate { Settings.Instance.SaveAddresses = this._saveAddressesItem.Checked; };
+			this._saveAddressesItem.Click += delegate { Settings.Instance.SaveAddresses = this._saveAddressesItem.Checked; };
 			this._showUnreachableItem.CheckOnClick = true;
-			this._showUnreachableItem.CheckedChanged += delegate { Settings.Instance.ShowUnreachableHosts = this._showUnreachableItem.Checked; };
+			this._showUnreachableItem.Click += delegate { Settings.Instance.ShowUnreachableHosts = this._showUnreachableItem.Checked; };
 			this._beepItem.CheckOnClick = true;
-			this._beepItem.CheckedChanged += delegate { Settings.Instance.BeepWhenDonePinging = this._beepItem.Checked; };
+			this._beepItem.Click += delegate { Settings.Instance.BeepWhenDonePinging = this._beepItem.Checked; };
 			this._optionsMenu.DropDownItems.AddRange( new ToolStripItem[] { this._saveAddressesItem, this._showUnreachableItem, this._beepItem } );
 			this._menu.Items.AddRange( new ToolStripItem[] { this._optionsMenu, this._addInsMenu } );
 
