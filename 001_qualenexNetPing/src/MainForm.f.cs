@@ -172,7 +172,11 @@ namespace qualenex.NetPing
 			if ( !host.Available && !Settings.Instance.ShowUnreachableHosts )
 				foreach ( ListViewItemEx item in this._list.Items )
 					if ( item.Host == host )
+					{
+						// A host has one item; leaving at once keeps the enumeration valid.
 						item.Remove();
+						break;
+					}
 
 			// Hosts of an earlier ping are not counted.
 			if ( ( (IList) this._hosts ).Contains( host ) && --this._pending == 0 && Settings.Instance.BeepWhenDonePinging )
