@@ -225,6 +225,34 @@ namespace NetPing.Tests
 		}
 
 		[Fact]
+		public void Monitor_KeepsEveryHostStartedFromSeveralThreads()
+		{
+			MainForm form = ShowForm( "", "" );
+			IHostContextMenuAction monitor = (IHostContextMenuAction) AddIn( "Monitor" );
+			Host[] hosts = new Host[16000];
+			Thread[] threads = new Thread[4];
+			for ( int t = 0; t < threads.Length; t++ )
+			{
+				int first = t * 4000;
+				threads[t] = new Thread( delegate ()
+				{
+					for ( int i = first; i < first + 4000; i++ )
+						monitor.Execute( new Host[] { hosts[i] = new Host( "10.0." + i / 256 + "." + i % 256 ) } );
+				} );
+				threads[t].Start();
+			}
+			foreach ( Thread thread in threads )
+				thread.Join();
+			int monitored = 0;
+			foreach ( Host host in hosts )
+				if ( monitor.IsChecked( host ) )
+					monitored++;
+			monitor.Clear();
+			form.Close();
+			Assert.Equal( hosts.Length, monitored );
+		}
+
+		[Fact]
 		public void Manage_LaunchesMmc_OrShowsWhyItCannot()
 		{
 			MainForm form = PingRange( "127.0.0.1", "127.0.0.1" );

@@ -9,7 +9,7 @@ namespace qualenex.NetPing.AddIns {
 		/// monitored host at the set interval and asks the user when a host's availability flips.
 		/// </summary>
 		public class Monitor : ElsavexHostContextMenuActionBase {
-				private ArrayList _hosts = new ArrayList();
+				private ArrayList _hosts = ArrayList.Synchronized(new ArrayList());
 				private PingAsyncDelegate _pingDel = new PingAsyncDelegate(Pinger.Ping);
 
 				public override void Initialize(AddInSettings settings) {
@@ -129,7 +129,7 @@ namespace qualenex.NetPing.AddIns {
 				/// ping.
 				/// </summary>
 				private Host GetHostByAddress(string address) {
-						foreach (Host host in _hosts) {
+						foreach (Host host in _hosts.ToArray()) {
 								if (host.IPAddress.ToString() == address) {
 										return host;
 								}
