@@ -24,8 +24,9 @@ namespace qualenex.NetPing
 			}
 			catch
 			{
-				// This note is overwritten by "Not found" below, since Success stays false.
+				// Returned at once, so "Not found" below does not overwrite the error.
 				info.Notes = "Error while pinging";
+				return info;
 			}
 
 			if (info.Success)
