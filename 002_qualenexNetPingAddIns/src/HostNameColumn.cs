@@ -26,6 +26,7 @@ namespace qualenex.NetPing.AddIns {
 						foreach (Host host in _hosts) {
 								host.NameChanged -= new EventHandler(host_NameChanged);
 						}
+						_hosts.Clear();
 				}
 
 				private void SetColumn(Host host) {
