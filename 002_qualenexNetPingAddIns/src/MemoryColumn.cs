@@ -28,21 +28,21 @@ namespace qualenex.NetPing.AddIns {
 						try {
 								ManagementScope scope = new ManagementScope(string.Format("\\\\{0}\\root\\cimv2", host.IPAddress));
 								ObjectQuery query = new ObjectQuery("SELECT FreePhysicalMemory, TotalVisibleMemorySize, FreeVirtualMemory, TotalVirtualMemorySize FROM Win32_OperatingSystem");
-								ManagementObjectSearcher searcher = new ManagementObjectSearcher(scope, query);
-								ManagementObjectCollection result = searcher.Get();
+								using (ManagementObjectSearcher searcher = new ManagementObjectSearcher(scope, query))
+								using (ManagementObjectCollection result = searcher.Get()) {
+										foreach (ManagementObject obj in result) {
+												ulong FreePhysicalMemory = (ulong) obj["FreePhysicalMemory"];
+												ulong TotalVisibleMemorySize = (ulong) obj["TotalVisibleMemorySize"];
+												ulong FreeVirtualMemory = (ulong) obj["FreeVirtualMemory"];
+												ulong TotalVirtualMemorySize = (ulong) obj["TotalVirtualMemorySize"];
 
-								foreach (ManagementObject obj in result) {
-										ulong FreePhysicalMemory = (ulong) obj["FreePhysicalMemory"];
-										ulong TotalVisibleMemorySize = (ulong) obj["TotalVisibleMemorySize"];
-										ulong FreeVirtualMemory = (ulong) obj["FreeVirtualMemory"];
-										ulong TotalVirtualMemorySize = (ulong) obj["TotalVirtualMemorySize"];
-
-										// Win32_OperatingSystem reports these sizes in kilobytes,
-										// so dividing by 1024 gives MB. For example, 8388608 KB
-										// shows as 8,192. A value under 1 MB formats as empty
-										// text.
-										memory = string.Format("Physical: {0:##,###} ({1:##,###} free), Virtual: {2:##,###} ({3:##,###} free)", 
-												TotalVisibleMemorySize / 1024, FreePhysicalMemory / 1024, TotalVirtualMemorySize / 1024, FreeVirtualMemory / 1024);
+												// Win32_OperatingSystem reports these sizes in kilobytes,
+												// so dividing by 1024 gives MB. For example, 8388608 KB
+												// shows as 8,192. A value under 1 MB formats as empty
+												// text.
+												memory = string.Format("Physical: {0:##,###} ({1:##,###} free), Virtual: {2:##,###} ({3:##,###} free)", 
+														TotalVisibleMemorySize / 1024, FreePhysicalMemory / 1024, TotalVirtualMemorySize / 1024, FreeVirtualMemory / 1024);
+										}
 								}
 						}
 						catch (Exception) {

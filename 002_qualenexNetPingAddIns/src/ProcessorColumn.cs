@@ -34,15 +34,17 @@ namespace qualenex.NetPing.AddIns
 			{
 				ManagementScope scope = new ManagementScope(string.Format(@"\\{0}\root\cimv2", host.IPAddress));
 				ObjectQuery query = new ObjectQuery("SELECT Name, MaxClockSpeed FROM Win32_Processor");
-				ManagementObjectSearcher searcher =  new ManagementObjectSearcher(scope, query);
 
-				ManagementObjectCollection queryCollection = searcher.Get();
-				foreach ( ManagementObject m in queryCollection )
-				{	
-					// Each processor overwrites the text, so on a multi-socket host only the last
-					// one returned is shown.
-					processor = string.Format("{0} ({1} Mhz)", m["Name"].ToString().Trim(), m["MaxClockSpeed"]);
-				}																								
+				using (ManagementObjectSearcher searcher =  new ManagementObjectSearcher(scope, query))
+				using (ManagementObjectCollection queryCollection = searcher.Get())
+				{
+					foreach ( ManagementObject m in queryCollection )
+					{	
+						// Each processor overwrites the text, so on a multi-socket host only the last
+						// one returned is shown.
+						processor = string.Format("{0} ({1} Mhz)", m["Name"].ToString().Trim(), m["MaxClockSpeed"]);
+					}																								
+				}
 			}
 			catch
 			{

@@ -72,23 +72,25 @@ namespace qualenex.NetPing.AddIns
 					"SELECT LastBootUpTime FROM Win32_OperatingSystem");
 
 
-				ManagementObjectSearcher search = new ManagementObjectSearcher(scope, query);
-				ManagementObjectCollection results = search.Get();
-				// Only the last returned instance is kept; with no instances the text stays
-				// "(unknown)" and the seconds stay 0.
-				foreach (ManagementObject os in results)
+				using (ManagementObjectSearcher search = new ManagementObjectSearcher(scope, query))
+				using (ManagementObjectCollection results = search.Get())
 				{
-					// get last boot up time
-					DateTime lastBootTime = GetLocalDateFromWmiDateTime(
-						(string)os["LastBootUpTime"]);
-					// A remote clock ahead of the local one gives a negative span, which makes
-					// Convert.ToUInt64 throw and the result read "(unavailable)".
-					TimeSpan upTime = DateTime.Now - lastBootTime;
+					// Only the last returned instance is kept; with no instances the text stays
+					// "(unknown)" and the seconds stay 0.
+					foreach (ManagementObject os in results)
+					{
+						// get last boot up time
+						DateTime lastBootTime = GetLocalDateFromWmiDateTime(
+							(string)os["LastBootUpTime"]);
+						// A remote clock ahead of the local one gives a negative span, which makes
+						// Convert.ToUInt64 throw and the result read "(unavailable)".
+						TimeSpan upTime = DateTime.Now - lastBootTime;
 
-					uptime = GetEnglishTimeSpan(upTime);
+						uptime = GetEnglishTimeSpan(upTime);
 
-					// store total seconds for sorting purposes
-					uptimeSecs = Convert.ToUInt64(upTime.TotalSeconds);
+						// store total seconds for sorting purposes
+						uptimeSecs = Convert.ToUInt64(upTime.TotalSeconds);
+					}
 				}
 			}
 			catch (Exception ex)

@@ -13,11 +13,15 @@ namespace qualenex.Net.Wmi
 			ManagementScope scope = new ManagementScope("\\\\.\\root\\cimv2");
 			ObjectQuery query = new ObjectQuery("SELECT ResponseTime, StatusCode FROM Win32_PingStatus WHERE Address = '" + address + "'");
 			PingInfo info = new PingInfo();
-			foreach (ManagementObject obj in new ManagementObjectSearcher(scope, query).Get())
+			using (ManagementObjectSearcher searcher = new ManagementObjectSearcher(scope, query))
+			using (ManagementObjectCollection result = searcher.Get())
 			{
-				// ResponseTime is null when no reply came.
-				info.ResponseTime = Convert.ToUInt32(obj["ResponseTime"]);
-				info.StatusCode = (uint)obj["StatusCode"];
+				foreach (ManagementObject obj in result)
+				{
+					// ResponseTime is null when no reply came.
+					info.ResponseTime = Convert.ToUInt32(obj["ResponseTime"]);
+					info.StatusCode = (uint)obj["StatusCode"];
+				}
 			}
 			return info;
 		}

@@ -60,7 +60,7 @@ namespace System.Management
 		}
 	}
 
-	public class ManagementObjectCollection : IEnumerable
+	public class ManagementObjectCollection : IEnumerable, IDisposable
 	{
 		private List<ManagementObject> _objects;
 
@@ -73,9 +73,14 @@ namespace System.Management
 		{
 			return this._objects.GetEnumerator();
 		}
+
+		// The results are plain objects in memory, so there is nothing to release.
+		public void Dispose()
+		{
+		}
 	}
 
-	public class ManagementObjectSearcher
+	public class ManagementObjectSearcher : System.ComponentModel.Component
 	{
 		private ManagementScope _scope;
 		private ObjectQuery _query;
