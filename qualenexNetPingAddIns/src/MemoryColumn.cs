@@ -7,7 +7,7 @@ namespace qualenex.NetPing.AddIns {
 						// Show a placeholder at once, because the WMI query runs on a thread-pool
 						// thread and fills the column later.
 						host.SetCustomColumn(ColumnText, "(retrieving)", "");
-						new GetMemoryDelegate(GetOSVersion).BeginInvoke(host, new AsyncCallback(HandleResult), null);
+						new GetMemoryDelegate(GetMemory).BeginInvoke(host, new AsyncCallback(HandleResult), null);
 				}
 
 				public override string Name {
@@ -22,7 +22,7 @@ namespace qualenex.NetPing.AddIns {
 				/// Reads memory from the host's root\cimv2 WMI namespace. Any exception yields
 				/// "(unavailable)", and a query with no rows leaves "(unknown)".
 				/// </summary>
-				private static Result GetOSVersion(Host host) {
+				private static Result GetMemory(Host host) {
 						string memory = "(unknown)";
 
 						try {

@@ -26,7 +26,7 @@ namespace qualenex.NetPing.AddIns
 		/// Async'ed method to get processor info
 		/// </summary>
 		/// <param name="host"></param>
-		private static Result GetOSVersion(Host host)
+		private static Result GetProcessor(Host host)
 		{	
 			// Stays "(unknown)" when the query returns no processors.
 			string processor="(unknown)";			
@@ -58,16 +58,16 @@ namespace qualenex.NetPing.AddIns
 		
 		public ProcessorColumn() {}
 
-		#region IHostAction Members
+		#region ICustomColumn Members
 
 		/// <summary>
-		/// We spawn a thread here because the GetOSVersion method can sometimes block.
+		/// We spawn a thread here because the GetProcessor method can sometimes block.
 		/// </summary>
 		/// <param name="host"></param>
 		public override void Execute(Host host)
 		{
 			host.SetCustomColumn(ColumnText, "(retrieving)", "");
-			GetProcessorDelegate proc = new GetProcessorDelegate (ProcessorColumn.GetOSVersion);			
+			GetProcessorDelegate proc = new GetProcessorDelegate (ProcessorColumn.GetProcessor);			
 			// BeginInvoke runs the query on a thread-pool thread; no state object is passed
 			// because the Result carries the host back.
 			proc.BeginInvoke (host, new AsyncCallback(HandleResult), null);	

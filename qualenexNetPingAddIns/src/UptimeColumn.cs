@@ -16,9 +16,9 @@ namespace qualenex.NetPing.AddIns
 			host.SetCustomColumn(ColumnText, "(retrieving)");
 			// Runs the query on a thread pool thread; HandleResult must call EndInvoke to collect
 			// it.
-			_getOsDel.BeginInvoke(host, new AsyncCallback(HandleResult), null);
+			_getUptimeDel.BeginInvoke(host, new AsyncCallback(HandleResult), null);
 		}
-		private GetOsDelegate _getOsDel = new GetOsDelegate(GetOSVersion);
+		private GetUptimeDelegate _getUptimeDel = new GetUptimeDelegate(GetUptime);
 		public UptimeColumn()
 		{
 		} 
@@ -53,14 +53,14 @@ namespace qualenex.NetPing.AddIns
 			}
 		}
 		
-		private delegate Result GetOsDelegate(Host host);
+		private delegate Result GetUptimeDelegate(Host host);
 		
 		/// <summary>
 		/// Gets the Operating System Uptime for the specified host
 		/// </summary>
 		/// <param name="host"></param>
 		/// <returns></returns>
-		private static Result GetOSVersion(Host host)
+		private static Result GetUptime(Host host)
 		{
 			string uptime = "(unknown)";
 			UInt64 uptimeSecs = 0;
@@ -164,7 +164,7 @@ namespace qualenex.NetPing.AddIns
 		/// </summary>
 		private void HandleResult(IAsyncResult ar)
 		{
-			GetOsDelegate del = (GetOsDelegate)((AsyncResult)ar).AsyncDelegate;
+			GetUptimeDelegate del = (GetUptimeDelegate)((AsyncResult)ar).AsyncDelegate;
 			Result result = del.EndInvoke(ar);
 
 			// left pad secs with zeroes for sorting purposes
