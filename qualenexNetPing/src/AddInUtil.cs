@@ -43,20 +43,20 @@ namespace qualenex.NetPing
 		{
 			ArrayList ordered = new ArrayList();
 			ArrayList colOrder = new ArrayList( Settings.Instance.ColumnOrder );
-			ArrayList unplugged = new ArrayList( cols );
+			ArrayList unordered = new ArrayList( cols );
 			
 			foreach ( string s in colOrder )
-				foreach ( ICustomColumn c in unplugged )
+				foreach ( ICustomColumn c in unordered )
 					if ( c.Name == s )
 					{
 						ordered.Add( c );
 						// Removing then breaking at once keeps the inner enumeration valid and
 						// stops one column being placed twice.
-						unplugged.Remove( c );
+						unordered.Remove( c );
 						break;
 					}
 
-			foreach ( ICustomColumn c in unplugged )
+			foreach ( ICustomColumn c in unordered )
 				ordered.Add( c );
 
 			return (ICustomColumn[]) ordered.ToArray( typeof( ICustomColumn ) );

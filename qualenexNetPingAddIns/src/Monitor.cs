@@ -90,7 +90,7 @@ namespace qualenex.NetPing.AddIns {
 						Host host = GetHostByAddress(info.Address);
 						if (host != null) StopMonitoring(host);
 
-						bool alert = true;
+						bool continueMonitoring = true;
 
 						if (host != null) {
 								// Only a change in availability prompts the user. Otherwise
@@ -101,7 +101,7 @@ namespace qualenex.NetPing.AddIns {
 												"Status changed",
 												System.Windows.Forms.MessageBoxButtons.YesNo,
 												System.Windows.Forms.MessageBoxIcon.Question) == System.Windows.Forms.DialogResult.No) {
-												alert = false;
+												continueMonitoring = false;
 										}
 
 										// Availability is stored whatever the user answers, so the
@@ -109,7 +109,7 @@ namespace qualenex.NetPing.AddIns {
 										host.Available = info.Success;
 								}
 
-								if (alert) StartMonitoring(host);
+								if (continueMonitoring) StartMonitoring(host);
 						}
 				}
 

@@ -31,7 +31,7 @@ namespace qualenex.NetPing.AddIns
 			{				
 				// A failure to start mstsc is reported in a dialog rather than thrown to the
 				// caller.
-				DoIt(CreateArgs(host.DisplayName, console));
+				StartRemoteDesktop(CreateArgs(host.DisplayName, console));
 			}
 			catch(Exception ex)
 			{
@@ -49,7 +49,7 @@ namespace qualenex.NetPing.AddIns
 			return string.Format("/v:\"{0}\" {1}", safeHost, console ? "/console" : "");
 		}
 
-		private void DoIt(string args)
+		private void StartRemoteDesktop(string args)
 		{
 			Process.Start("mstsc",args);		
 		}

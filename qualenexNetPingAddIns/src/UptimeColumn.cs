@@ -111,7 +111,7 @@ namespace qualenex.NetPing.AddIns
 		{
 			// CIM datetime is yyyymmddHHMMSS.mmmmmmsUUU; the character at 21 is the offset sign
 			// and 22-24 are the offset in minutes.
-			string minutesToAdd = wmiDate.Substring(21, 1);
+			string offsetSign = wmiDate.Substring(21, 1);
 
 			int year = Int32.Parse(wmiDate.Substring(0, 4));
 			int month = Int32.Parse(wmiDate.Substring(4, 2));
@@ -123,7 +123,7 @@ namespace qualenex.NetPing.AddIns
 			DateTime dt = new DateTime(year, month, day, hours, mins, secs);
 			// Undoing the offset gives UTC: a "+060" time has 60 minutes subtracted, a "-300" time
 			// has 300 added.
-			dt = (minutesToAdd == "-") ? dt.AddMinutes(utcOffset) : dt.AddMinutes(-utcOffset);
+			dt = (offsetSign == "-") ? dt.AddMinutes(utcOffset) : dt.AddMinutes(-utcOffset);
 			// ToLocalTime treats an Unspecified kind as UTC, which the offset step above has
 			// produced.
 			dt = dt.ToLocalTime();
