@@ -93,12 +93,11 @@ namespace qualenex.NetPing.AddIns
 					}
 				}
 			}
-			catch (Exception ex)
+			catch (Exception)
 			{
 				// Any failure here, including connection or parse errors, still yields a Result so
 				// the column never stays at "(retrieving)".
 				uptime = "(unavailable)";
-				string err = ex.Message;
 			}
 			return new Result(host, uptime, uptimeSecs);
 		}
