@@ -178,7 +178,7 @@ namespace qualenex.NetPing.AddIns
 		/// <summary>
 		/// Indicate that the Plug-In should clear all cached data
 		/// </summary>
-		public void Clear()
+		public override void Clear()
 		{
 		}
 
